@@ -136,10 +136,11 @@ namespace BoxAddons
         {
             try
             {
-                // A missing leftstr does not fail: IndexOf gives -1, so the search starts at
-                // leftstr.Length-1. Example: GetBetween("a=1;b","a=",";") gives BPos 2, EPos 3,
-                // result "1".
-                int BPos = (str.IndexOf(leftstr)) + leftstr.Length;
+                // Example: GetBetween("a=1;b","a=",";") gives BPos 2, EPos 3, result "1". A missing
+                // leftstr returns "".
+                int BPos = str.IndexOf(leftstr);
+                if (BPos < 0) return "";
+                BPos += leftstr.Length;
                 int EPos = str.IndexOf(rightstr, BPos);
                 // A missing rightstr makes the length negative, which throws and returns "".
                 return str.Substring(BPos, EPos - BPos);
