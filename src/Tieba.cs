@@ -48,7 +48,9 @@ namespace BoxAddons
             stream.Write(endBoundaryBytes, 0, endBoundaryBytes.Length);//提交尾部
             stream.Close();//关闭流
 
-		    string result = new StreamReader(((HttpWebResponse)request.GetResponse()).GetResponseStream(),System.Text.Encoding.UTF8).ReadToEnd();
+		    HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+		    string result = new StreamReader(response.GetResponseStream(),System.Text.Encoding.UTF8).ReadToEnd();
+		    response.Close();//释放连接,否则同一主机最多两次上传
             // Each field is cut from the raw response text. A missing marker yields "", giving for
             // example "#(pic,,,)".
             return "#(pic,"+GetBetween(result,"ic_id\":\"","\",")+","+GetBetween(result,"_width\":",",")+","+GetBetween(result,"_height\":",",")+")";
