@@ -45,7 +45,6 @@ public class Tests
     {
         string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
         using (Bitmap bitmap = new Bitmap(width, height)) bitmap.Save(path, ImageFormat.Png);
-        WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + UploadPort);
         return path;
     }
 
@@ -58,6 +57,7 @@ public class Tests
     [Fact]
     public void UploadPicGivesCodeWithIdAndSize()
     {
+        WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + UploadPort);
         string path = Picture(40, 30);
         string id = BitConverter.ToString(MD5.Create().ComputeHash(Tieba.BitmapToBytes(new Bitmap(path)))).Replace("-", "").ToLower();
         Assert.Equal("#(pic," + id + ",40,30)", Tieba.upload_pic(path, "STOKEN=x; BDUSS=abc;"));
@@ -67,6 +67,7 @@ public class Tests
     [Fact]
     public void Form1ListsOneCodePerPicture()
     {
+        WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + UploadPort);
         using (Form1 form = new Form1("BDUSS=abc;"))
         {
             form.UploadPictures(new[] { Picture(40, 30), Picture(64, 20) });
