@@ -27,6 +27,7 @@ namespace BoxAddons
             // ShowDialog blocks until the form closes. data is handed to Form1 unchanged.
             Form1 FormForm1 = new Form1(data);
             FormForm1.ShowDialog();
+            FormForm1.Dispose();
         }
     }
 }
