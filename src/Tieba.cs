@@ -38,7 +38,8 @@ namespace BoxAddons
 		    string header = string.Format("Content-Disposition:form-data;name=\"file\";filename=\"tbmover.png\"\r\nContent-Type:application/octet-stream\r\n\r\n");
             System.Text.StringBuilder sb = new System.Text.StringBuilder(header);
             byte[] postHeaderBytes = System.Text.Encoding.UTF8.GetBytes(sb.ToString());
-            byte[] fileContents = BitmapToBytes(new Bitmap(path));
+            byte[] fileContents;
+            using (Bitmap bitmap = new Bitmap(path)) fileContents = BitmapToBytes(bitmap);
             Stream stream = request.GetRequestStream();
             // Order matters: form fields and file part header first, then raw image bytes, then
             // the closing parts.
