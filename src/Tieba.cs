@@ -123,10 +123,16 @@ namespace BoxAddons
 
                     objStream = client.OpenRead(url);
                     objReader = new StreamReader(objStream);
-                    result = objReader.ReadToEnd();
-
-                    objStream.Close();
-                    objReader.Close();
+                    try
+                    {
+                        result = objReader.ReadToEnd();
+                    }
+                    finally
+                    {
+                        objStream.Close();
+                        objReader.Close();
+                        client.Dispose();
+                    }
                 }
                 return result;
             }
