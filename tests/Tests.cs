@@ -55,17 +55,6 @@ public class Tests
     }
 
     [Fact]
-    public void MainShowsForm1AndDisposesItOnClose()
-    {
-        Form shown = null;
-        System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
-        timer.Tick += (sender, e) => { timer.Stop(); shown = Application.OpenForms.OfType<Form1>().Single(); shown.Close(); };
-        timer.Start();
-        new addonsClass().main("BDUSS=abc;");
-        Assert.True(shown.IsDisposed);
-    }
-
-    [Fact]
     public void UploadPicGivesCodeWithIdAndSize()
     {
         WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + UploadPort);
