@@ -23,11 +23,7 @@ namespace BoxAddons
                 new System.Net.Cookie("BDUSS", GetBetween(BDUSS,"BDUSS=",";"), "",  "tieba.baidu.com"));
 
             System.Net.HttpWebRequest request = System.Net.WebRequest.Create("http://upload.tieba.baidu.com/upload/pic") as System.Net.HttpWebRequest;
-            CookieContainer cookieContainer1 = new CookieContainer();
-            request.CookieContainer = cookieContainer1;
             request.AllowAutoRedirect = true;
-            // This replaces the container assigned above, so only the BDUSS cookie goes with the
-            // request.
             request.CookieContainer = cookieContainer;
 	        request.Method = "POST";
             string boundary = "----------ei4cH2KM7gL6cH2ae0Ij5cH2cH2gL6";
