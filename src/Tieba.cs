@@ -31,9 +31,8 @@ namespace BoxAddons
             byte[] itemBoundaryBytes = System.Text.Encoding.UTF8.GetBytes("------------ei4cH2KM7gL6cH2ae0Ij5cH2cH2gL6\nContent-Disposition: form-data; name=\"Filename\"\n\nthumb.jpg\n------------ei4cH2KM7gL6cH2ae0Ij5cH2cH2gL6\nContent-Disposition: form-data; name=\"tbs\"\n\nb57058e3783cc5b6013144080350125500_1\n------------ei4cH2KM7gL6cH2ae0Ij5cH2cH2gL6\nContent-Disposition: form-data; name=\"file\"; filename=\"thumb.jpg\"\nContent-Type: application/octet-stream");
             byte[] endBoundaryBytes = System.Text.Encoding.UTF8.GetBytes("\n------------ei4cH2KM7gL6cH2ae0Ij5cH2cH2gL6\nContent-Disposition: form-data; name=\"Upload\"\n\nSubmit Query\n------------ei4cH2KM7gL6cH2ae0Ij5cH2cH2gL6--");
 
-		    string header = string.Format("Content-Disposition:form-data;name=\"file\";filename=\"tbmover.png\"\r\nContent-Type:application/octet-stream\r\n\r\n");
-            System.Text.StringBuilder sb = new System.Text.StringBuilder(header);
-            byte[] postHeaderBytes = System.Text.Encoding.UTF8.GetBytes(sb.ToString());
+		    string header = "Content-Disposition:form-data;name=\"file\";filename=\"tbmover.png\"\r\nContent-Type:application/octet-stream\r\n\r\n";
+            byte[] postHeaderBytes = System.Text.Encoding.UTF8.GetBytes(header);
             byte[] fileContents;
             using (Bitmap bitmap = new Bitmap(path)) fileContents = BitmapToBytes(bitmap);
             Stream stream = request.GetRequestStream();
