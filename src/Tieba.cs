@@ -61,9 +61,7 @@ namespace BoxAddons
                 // Saving with RawFormat keeps the source encoding, so a JPEG file is sent as JPEG
                 // bytes.
                 Bitmap.Save(ms, Bitmap.RawFormat);
-                byte[] byteImage = new Byte[ms.Length];
-                byteImage = ms.ToArray();
-                return byteImage;
+                return ms.ToArray();
             }
             catch (ArgumentNullException ex)
             {
